@@ -184,14 +184,14 @@ public class Player : Entity
                     return;
                 }
             }
+        }
 
-            // Check if the player wants to speed up the fall
-            if (keyboardState.IsKeyDown(DownButton) || gamepadState.IsButtonDown(Buttons.DPadDown) || gamepadState.IsButtonDown(Buttons.LeftThumbstickDown))
-            {
-                // This adds 55 px/s in the gravity direction, the same as 0.055 seconds of
-                // gravity.
-                Velocity = new Vector2(Velocity.X, Velocity.Y - (-1 * GravityAcceleration * 0.055f) * gravityDirection);
-            }
+        // Check if the player wants to speed up the fall
+        if (keyboardState.IsKeyDown(DownButton) || gamepadState.IsButtonDown(Buttons.DPadDown) || gamepadState.IsButtonDown(Buttons.LeftThumbstickDown))
+        {
+            // This adds 55 px/s in the gravity direction, the same as 0.055 seconds of
+            // gravity.
+            Velocity = new Vector2(Velocity.X, Velocity.Y - (-1 * GravityAcceleration * 0.055f) * gravityDirection);
         }
     }
 
