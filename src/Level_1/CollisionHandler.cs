@@ -133,9 +133,9 @@ public class CollisionHandler
             // player or box is at the left side of the object
             if (entityBounds.Left > rect.Left && entityBounds.Right < rect.Right)
             {
-                // An entity whose bounding box lies fully inside the door's width is moved to 15
-                // pixels left of it.
-                entity.Position = new Vector2(rect.Left - 15, entity.Position.Y);
+                // An entity whose bounding box lies fully inside the door's width is moved so that
+                // its bounding box ends 15 pixels left of it.
+                entity.Position = new Vector2(rect.Left - 15 - entity.size.X + entity.offset, entity.Position.Y);
                 return;
             }
             if (entity.Velocity.X > 0 && entityBounds.Left < rect.Left)
