@@ -57,16 +57,6 @@ public class CollisionHandler
      */
     public void OnCollision(GameTime gameTime, Entity entity, Rectangle entityBounds, Rectangle rect, String collision)
     {
-        // These casts change nothing, because entity keeps its static Entity type. land is reached
-        // through the virtual call.
-        if (entity is Player)
-        {
-            entity = (Player) entity;
-        } else if (entity is Box)
-        {
-            entity = (Box) entity;
-        }
-
         // player or box is on top of the object
         if (entity.gravityDirection == 1)
         {
