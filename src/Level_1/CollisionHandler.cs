@@ -30,9 +30,8 @@ public class CollisionHandler
     public void CheckCollisions(GameTime gameTime, Rectangle rect, String collision)
     {
         Rectangle playerBounds = player.getBoundingBox();
-        Rectangle rectBounds = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height);
 
-        if (playerBounds.Intersects(rectBounds))
+        if (playerBounds.Intersects(rect))
         {
             // Reaching the goal ends the process at once, so no later collision handling for this
             // frame runs.
@@ -41,15 +40,15 @@ public class CollisionHandler
                 System.Environment.Exit(1);
             }
 
-            OnCollision(gameTime, player, playerBounds, rectBounds, collision);
+            OnCollision(gameTime, player, playerBounds, rect, collision);
         }
 
         // The box is tested against the same tile independently of the player, so both can be
         // resolved in one call.
-        playerBounds = box.getBoundingBox();
-        if (playerBounds.Intersects(rectBounds))
+        Rectangle boxBounds = box.getBoundingBox();
+        if (boxBounds.Intersects(rect))
         {
-            OnCollision(gameTime, box, playerBounds, rectBounds, collision);
+            OnCollision(gameTime, box, boxBounds, rect, collision);
         }
     }
 
