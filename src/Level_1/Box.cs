@@ -96,7 +96,7 @@ public class Box : Entity
      */
     public void setGravity(int direction)
     {
-        gravityDirection = direction;;
+        gravityDirection = direction;
     }
 
     public override void land(GameTime gameTime, int floorY)
