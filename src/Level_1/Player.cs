@@ -191,7 +191,7 @@ public class Player : Entity
         {
             // This adds 55 px/s in the gravity direction, the same as 0.055 seconds of
             // gravity.
-            Velocity = new Vector2(Velocity.X, Velocity.Y - (-1 * GravityAcceleration * 0.055f) * gravityDirection);
+            Velocity = new Vector2(Velocity.X, Velocity.Y + GravityAcceleration * 0.055f * gravityDirection);
         }
     }
 
