@@ -119,7 +119,6 @@ public class CollisionHandler
             }
         } else if (collision.Equals("Door"))
         {
-            // player or box is at the left side of the object
             if (entityBounds.Left > rect.Left && entityBounds.Right < rect.Right)
             {
                 // An entity whose bounding box lies fully inside the door's width is moved so that
@@ -127,6 +126,7 @@ public class CollisionHandler
                 entity.Position = new Vector2(rect.Left - 15 - entity.size.X + entity.offset, entity.Position.Y);
                 return;
             }
+            // player or box is at the left side of the object
             if (entity.Velocity.X > 0 && entityBounds.Left < rect.Left)
             {
                 entity.Position = new Vector2(rect.Left - entity.size.X + entity.offset, entity.Position.Y);
@@ -170,7 +170,7 @@ public class CollisionHandler
             }
         }
 
-        // player is at the left side of the box
+        // player is at the right side of the box
         if (boxBounds.Right > playerBounds.Left && boxBounds.Right - playerBounds.Left < 5)
         {
             box.Position = new Vector2(playerBounds.Left - box.size.X > 0 ? playerBounds.Left - box.size.X : 0, box.Position.Y);
@@ -179,7 +179,7 @@ public class CollisionHandler
             box.velocity.X = -1;
             return;
         }
-        // player is at the right side of the box
+        // player is at the left side of the box
         if (boxBounds.Left < playerBounds.Right && playerBounds.Right - boxBounds.Left < 5)
         {
             box.Position = new Vector2(playerBounds.Right < (bounds.X - box.size.X) ? playerBounds.Right : bounds.X - box.size.X, box.Position.Y);
